@@ -1,0 +1,9 @@
+/// <summary>
+/// 游戏状态
+/// </summary>
+public enum GameState
+{
+    Menu,
+    Game,
+    GameOver
+}
