@@ -69,6 +69,7 @@ public static class GameScene
         var skin = ball.AddComponent<MeshFilter>();
         var body = ball.AddComponent<Rigidbody>();
         body.useGravity = false;
+        body.constraints = RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezePositionZ;
         ball.AddComponent<SphereCollider>().radius = 0.05f;
         var player = ball.AddComponent<Player>();
         player.rigBody = body;

@@ -6,9 +6,18 @@ using System.Linq;
 
 namespace UnityEngine
 {
+    [Flags]
+    public enum RigidbodyConstraints
+    {
+        None = 0,
+        FreezePositionX = 2,
+        FreezePositionZ = 8
+    }
+
     public class Rigidbody : Component
     {
         public bool useGravity = true;
+        public RigidbodyConstraints constraints;
         public Vector3 velocity;
         public Vector3 angularVelocity;
         internal HashSet<BoxCollider> touching = new HashSet<BoxCollider>();
@@ -77,6 +86,7 @@ namespace UnityEngine
                     {
                         body.velocity += gravity * h;
                     }
+                    var before = body.transform.position;
                     body.transform.position += body.velocity * h;
                     if (sphere != null && sphere.enabled)
                     {
@@ -89,6 +99,7 @@ namespace UnityEngine
                             }
                         }
                     }
+                    Freeze(body, before);
                 }
                 foreach (var contact in contacts)
                 {
@@ -101,6 +112,22 @@ namespace UnityEngine
                 }
                 body.touching = new HashSet<BoxCollider>(contacts.Keys);
             }
+        }
+
+        private static void Freeze(Rigidbody body, Vector3 before)
+        {
+            var position = body.transform.position;
+            if ((body.constraints & RigidbodyConstraints.FreezePositionX) != 0)
+            {
+                position.x = before.x;
+                body.velocity.x = 0;
+            }
+            if ((body.constraints & RigidbodyConstraints.FreezePositionZ) != 0)
+            {
+                position.z = before.z;
+                body.velocity.z = 0;
+            }
+            body.transform.position = position;
         }
 
         /// <summary>
