@@ -387,6 +387,7 @@ public class BarrierManager : MonoBehaviour
     {
         // Always switches to a pillar type different from the current one before recolouring.
         RandomZhuColor();
+        currZhuTemplate = zhuList[zhuIndex];
         if (index == 1)
         {
             for (int i = 0; i < Zhu1List.Count; i++)

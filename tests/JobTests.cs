@@ -109,6 +109,7 @@ public class JobTests
             Assert.Equal(score < 8 ? 0 : -5, Tower.zhu1.position.y);
             Assert.Equal(-2.5f, Tower.zhu2.position.y);
         }
+        Assert.NotSame(Tower.zhu1.GetComponentInChildren<MeshFilter>().sharedMesh, Tower.zhu2.GetComponentInChildren<MeshFilter>().sharedMesh);
     }
 
     [Fact]
