@@ -109,13 +109,13 @@ public static class GameScene
             Resources.Add("Prefabs/yuan/" + i + "A", Box(Child(i + "A", assets, "yuan"), new Vector3(0, 0, TileRadius), new Vector3(0.22f, 0.04f, 0.2f)));
             Resources.Add("Prefabs/yuan/" + i + "B", Box(Child(i + "B", assets, "yuan"), new Vector3(0, 0, TileRadius + 0.2f), new Vector3(0.3f, 0.04f, 0.2f)));
         }
-        Panel("MenuPanel", "startBtn", "changeBtn");
-        Panel("GamePanel", "scoreText", "suspendBtn", "soundBtn", "logo", "testBtn");
-        Panel("GameOverPanel", "restartBtn", "shareBtn", "bestScore", "panel", "gameOver", "title");
         foreach (var name in new[] { "change_btn_0", "change_btn_1", "change_btn_2", "suspend_btn_normal", "suspend_btn_click", "voice_btn_normal", "voice_btn_click" })
         {
             Resources.Add("Textures/" + name, new Sprite { name = name });
         }
+        Panel("MenuPanel", "startBtn", "changeBtn");
+        Panel("GamePanel", "scoreText", "suspendBtn", "soundBtn", "logo", "testBtn");
+        Panel("GameOverPanel", "restartBtn", "shareBtn", "bestScore", "panel", "gameOver", "title");
         foreach (var name in new[] { "jump5", "die4", "superDown2", "通过1", "通过2", "通过3", "通过4", "通过5", "通过6", "通过7", "通过8" })
         {
             Resources.Add("Audio/" + name, new AudioClip { name = name });
@@ -175,7 +175,7 @@ public static class GameScene
             if (childName.EndsWith("Btn"))
             {
                 child.AddComponent<Button>();
-                child.AddComponent<Image>().sprite = startSprites.TryGetValue(childName, out var sprite) ? new Sprite { name = sprite } : null;
+                child.AddComponent<Image>().sprite = startSprites.TryGetValue(childName, out var sprite) ? Resources.Load<Sprite>("Textures/" + sprite) : null;
                 if (childName == "shareBtn")
                 {
                     child.AddComponent<ShareNative>();
