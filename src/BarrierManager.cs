@@ -143,6 +143,8 @@ public class BarrierManager : MonoBehaviour
         zhu1start = zhu1.transform.position;
         zhu2start = zhu2.transform.position;
 
+        // Start can run before InitBarrier has picked a spike type, so the current index is used.
+        currCi = ciList[ciIndex];
         currCi.name = "ci1";
 
         // With no saved best score, 5 is used, so the best-score line first shows at the fifth

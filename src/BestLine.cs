@@ -49,11 +49,10 @@ public class BestLine : MonoBehaviour {
             {
                 this.transform.SetParent(Camera.main.transform);
 
-                // isReach is only set after the 0.5 s delay, so this block can run again on every
-                // frame until then.
+                // Set before the 0.5 s delay, so this block runs once per pass.
+                isReach = true;
                 TimerUtil.SetTimeOut(0.5f, () =>
                 {
-                    isReach = true;
                     this.transform.DOLocalMoveX(1f, 2f).OnComplete(() =>
                     {
                         this.gameObject.SetActive(false);

@@ -29,7 +29,7 @@ public class CameraAdjust : MonoBehaviour
         //按照宽度比缩放监视器高度
         int h;
 
-        if (System.Convert.ToSingle(deviceHeight) / deviceWidth > System.Convert.ToSingle(designHeight / designWidth))
+        if (System.Convert.ToSingle(deviceHeight) / deviceWidth > System.Convert.ToSingle(designHeight) / designWidth)
         {
             // Screen height scaled to a 750 px width. For example, 1125x2436 gives 750/1125*2436 =
             // 1624.

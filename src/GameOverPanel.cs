@@ -93,6 +93,10 @@ public class GameOverPanel : BasePanel
     /// </summary>
     private void OpenAnimation()
     {
+        // The last opening's kept tweens are dropped, so a close plays back only this opening's.
+        ui_panel.DOKill();
+        ui_restartBtn.transform.DOKill();
+        ui_shareBtn.transform.DOKill();
         ui_panel.DOLocalMoveX(0, .5f).SetAutoKill(false).OnComplete(() =>
         {
             ui_restartBtn.transform.DOLocalMoveY(-327, 0.3f).SetAutoKill(false).OnComplete(() =>
@@ -130,6 +134,7 @@ public class GameOverPanel : BasePanel
                 // after the first 0.3 s delay.
                 TimerUtil.SetTimeOut(0.2f * i, () =>
                 {
+                    tr.DOKill();
                     tr.DOLocalMoveX(0, 0.5f).SetAutoKill(false).SetEase(Ease.OutBack);
                 });
             }

@@ -126,7 +126,7 @@ public class OneCircleItem : MonoBehaviour
             Rigidbody ri = yuanList[i].gameObject.AddComponent<Rigidbody>();
             ri.useGravity = false;
             ri.AddForce(ri.transform.forward * 20);
-            ri.angularVelocity = new Vector3(UnityEngine.Random.Range(-1, 1), 0, UnityEngine.Random.Range(-0.5f, 0.5f));
+            ri.angularVelocity = new Vector3(UnityEngine.Random.Range(-1f, 1f), 0, UnityEngine.Random.Range(-0.5f, 0.5f));
             // Gravity stays off for 0.15 seconds so the outward push shows before the pieces drop.
             TimerUtil.SetTimeOut(0.15f, () =>
             {

@@ -133,6 +133,8 @@ public class Player : MonoBehaviour
     public void ResetPlayer()
     {
         transform.position = startPos;
+        // A spike hit leaves the hit guard set, with no Jump to clear it.
+        isZhuang = false;
     }
 
     /// <summary>
@@ -219,8 +221,8 @@ public class Player : MonoBehaviour
         // Only one hit is handled per bounce; Jump clears the flag when its squash tween ends.
         if (isZhuang)
             return;
-        // Set before the state and tag checks, so a hit on anything else leaves it true and only a
-        // Jump tween clears it.
+        // Set before the state and tag checks, so a hit on anything else leaves it true until a
+        // Jump tween or ResetPlayer clears it.
         isZhuang = true;
 
         if (GameController._Instance.GameState == GameState.Game && collision.gameObject.tag.Equals("ci"))
@@ -274,9 +276,13 @@ public class Player : MonoBehaviour
     /// </summary>
     private void OnCollisionStay(Collision collision)
     {
+        // The same hit guard as Enter, so the hit is handled once while the squash tween runs.
+        if (isZhuang)
+            return;
 
         if (GameController._Instance.GameState == GameState.Game && collision.gameObject.tag.Equals("yuan"))
         {
+            isZhuang = true;
             ContactPoint point = collision.contacts[0];
             Vector3 zhuangji = point.point;
 

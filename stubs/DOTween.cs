@@ -156,6 +156,14 @@ namespace DG.Tweening
         }
 
         /// <summary>
+        /// Drops every tween whose target is this very component, where it stands; returns how many.
+        /// </summary>
+        public static int DOKill(this Component target)
+        {
+            return TweenTicker.Instance.tweens.RemoveAll(tween => ReferenceEquals(tween.target, target));
+        }
+
+        /// <summary>
         /// Plays back every kept tween whose target is this very component; returns how many.
         /// </summary>
         public static int DOPlayBackwards(this Component target)

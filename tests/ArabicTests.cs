@@ -42,5 +42,6 @@ public class ArabicTests
     public void SeveralLines_EachShapedOnItsOwn()
     {
         Assert.Equal("\uFE8F" + Environment.NewLine + "\uFEFB", ArabicFixer.Fix("ب\nلا"));
+        Assert.Equal("\uFE8F" + Environment.NewLine + "\uFEFB", ArabicFixer.Fix("ب\r\nلا"));
     }
 }

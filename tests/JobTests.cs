@@ -87,9 +87,11 @@ public class JobTests
         Play.Start();
         GameScene.Click("startBtn");
         Assert.True(Play.Until(() => Player._Instacne.rigBody.velocity.y > 0, 1));
-        Assert.InRange(Play.Ball.position.y, 0.06f, 0.08f);
+        float launch = Play.Ball.position.y;
+        Assert.InRange(launch, 0.06f, 0.08f);
         Assert.Contains("Sound: jump5", Play.Output.ToString());
         Assert.True(Play.Until(() => Play.Ball.position.y > 0.4f, 1));
+        Assert.False(Play.Until(() => Play.Ball.position.y > launch + Player._Instacne.jumpHeight + 0.01f, 1));
     }
 
     [Fact]
@@ -159,6 +161,8 @@ public class JobTests
         Assert.True(MenuPanel._Instance.gameObject.activeSelf);
         Assert.False(GameOverPanel._Instance.gameObject.activeSelf);
         Assert.True(BarrierManager.isCanDrag);
+        GameScene.Click("startBtn");
+        Assert.True(Play.Until(() => Player._Instacne.rigBody.velocity.y > 0, 1));
     }
 
     [Fact]
@@ -240,11 +244,13 @@ public class JobTests
     }
 
     [Fact]
-    public void CameraFieldOfView_WidensOnTallerScreen_StaysOnDesignOne()
+    public void CameraFieldOfView_WidensOnTallerScreen_StaysOnDesignAndWiderOnes()
     {
         Play.Start(1, 1125, 2436);
         Assert.Equal(50f * 1624 / 1334, Camera.main.fieldOfView, 2);
         Play.Start();
+        Assert.Equal(50f, Camera.main.fieldOfView, 2);
+        Play.Start(3, 1536, 2048);
         Assert.Equal(50f, Camera.main.fieldOfView, 2);
     }
 

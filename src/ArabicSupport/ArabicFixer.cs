@@ -44,10 +44,10 @@ namespace ArabicSupport
             ArabicFixerTool.showTashkeel = showTashkeel;
             ArabicFixerTool.useHinduNumbers = useHinduNumbers;
 
-            // Bare "\n" is changed to the platform newline so each line is shaped on its own and
-            // the breaks stay in place.
+            // "\r\n" and bare "\n" are changed to the platform newline so each line is shaped on its
+            // own and the breaks stay in place.
             if (str.Contains("\n"))
-                str = str.Replace("\n", System.Environment.NewLine);
+                str = str.Replace("\r\n", "\n").Replace("\n", System.Environment.NewLine);
 
             if (str.Contains(System.Environment.NewLine))
             {
