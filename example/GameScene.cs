@@ -252,7 +252,7 @@ public static class GameScene
         {
             text.AppendLine("3D text " + mesh.name + ": " + mesh.text);
         }
-        text.AppendLine($"ball height: {Player._Instacne.transform.position.y:F2}");
+        text.AppendLine($"ball height: {Player._Instance.transform.position.y:F2}");
         text.AppendLine($"tower angle: {Angle(BarrierManager._Instance.transform):F0}");
         text.AppendLine("background: " + GameController._Instance.bg.color);
         text.AppendLine($"field of view: {Camera.main.fieldOfView:F1}");

@@ -45,7 +45,7 @@ public class BestLine : MonoBehaviour {
         {
             // Fires once the ball is 0.2 below the marker. Parenting it to the camera keeps it on
             // screen while it slides out.
-            if(this.transform.position.y >= Player._Instacne.transform.position.y + 0.2f)
+            if(this.transform.position.y >= Player._Instance.transform.position.y + 0.2f)
             {
                 this.transform.SetParent(Camera.main.transform);
 

@@ -114,7 +114,7 @@ public class GameController : MonoBehaviour
         // Reset before the Menu state, because entering Menu calls InitBarrier to rebuild the
         // tower.
         ResetData();
-        Player._Instacne.ResetPlayer();
+        Player._Instance.ResetPlayer();
         BarrierManager._Instance.ResetBarrier();
         cameraAdjust.ResetCameraPosition();
         GameState = GameState.Menu;
@@ -162,7 +162,7 @@ public class GameController : MonoBehaviour
     public GameObject UnitItem;
     public void StartGame()
     {
-        Player._Instacne.SetPlayerMove(true);
+        Player._Instance.SetPlayerMove(true);
 
 
         adsDemo.RequestBanner();

@@ -39,7 +39,7 @@ public class MenuPanel : BasePanel
         ui_changeBtn.onClick.AddListener(() =>
         {
             // ChangeSkin's returned number picks the button sprite, e.g. "Textures/change_btn_2".
-            var num = Player._Instacne.ChangeSkin();
+            var num = Player._Instance.ChangeSkin();
             var name = path + num;
             SpriteUtil.SetImageFormCaechAbsolutePath(ui_changeBtn.GetComponent<Image>(), name, name);
         });

@@ -52,10 +52,10 @@ public class OneCircleItem : MonoBehaviour
         {
             // The ring counts as passed once the ball has fallen below it, and isUseful makes this
             // fire only once per ring.
-            if (transform.position.y > Player._Instacne.transform.position.y)
+            if (transform.position.y > Player._Instance.transform.position.y)
             {
                 BeforeDestroy();
-                Player._Instacne.AddCrossCount();
+                Player._Instance.AddCrossCount();
             }
         }
 
@@ -109,7 +109,7 @@ public class OneCircleItem : MonoBehaviour
             MeshRenderer mr = yuanList[i].GetComponent<MeshRenderer>();
             mr.material = normal;
         }
-        Player._Instacne.ShowTrail(false);
+        Player._Instance.ShowTrail(false);
         BeforeDestroy();
     }
 

@@ -6,7 +6,7 @@ public class Player : MonoBehaviour
 {
 
     /// <summary>
-    /// Singleton set in Awake; other scripts reach it through _Instacne.
+    /// Singleton set in Awake; other scripts reach it through _Instance.
     /// </summary>
     private static Player _instance;
 
@@ -55,11 +55,11 @@ public class Player : MonoBehaviour
     private void Start()
     {
         startPos = transform.position;
-        CalulateSpeed();
+        CalculateSpeed();
         skin = GetComponent<MeshFilter>();
     }
 
-    public static Player _Instacne
+    public static Player _Instance
     {
         get { return _instance; }
     }
@@ -67,7 +67,7 @@ public class Player : MonoBehaviour
     /// <summary>
     /// 直接计算的竖直上抛的速度。垂直上抛的运动时间
     /// </summary>
-    private void CalulateSpeed()
+    private void CalculateSpeed()
     {
         float a = Mathf.Abs(Physics.gravity.y);
         // Launch speed that just reaches jumpHeight: v = sqrt(2gh). With g = 9.81 and h = 2, v is
@@ -117,7 +117,7 @@ public class Player : MonoBehaviour
 
         if (isMove)
         {
-            CalulateSpeed();
+            CalculateSpeed();
         }
         else
         {

@@ -61,7 +61,7 @@ public class JobTests
         foreach (int skin in new[] { 1, 2, 0 })
         {
             GameScene.Click("changeBtn");
-            Assert.Same(Player._Instacne.skinList[skin].sharedMesh, Play.Ball.GetComponent<MeshFilter>().sharedMesh);
+            Assert.Same(Player._Instance.skinList[skin].sharedMesh, Play.Ball.GetComponent<MeshFilter>().sharedMesh);
             Assert.Equal("change_btn_" + skin, MenuPanel._Instance.ui_changeBtn.GetComponent<Image>().sprite.name);
         }
     }
@@ -86,12 +86,12 @@ public class JobTests
     {
         Play.Start();
         GameScene.Click("startBtn");
-        Assert.True(Play.Until(() => Player._Instacne.rigBody.velocity.y > 0, 1));
+        Assert.True(Play.Until(() => Player._Instance.rigBody.velocity.y > 0, 1));
         float launch = Play.Ball.position.y;
         Assert.InRange(launch, 0.06f, 0.08f);
         Assert.Contains("Sound: jump5", Play.Output.ToString());
         Assert.True(Play.Until(() => Play.Ball.position.y > 0.4f, 1));
-        Assert.False(Play.Until(() => Play.Ball.position.y > launch + Player._Instacne.jumpHeight + 0.01f, 1));
+        Assert.False(Play.Until(() => Play.Ball.position.y > launch + Player._Instance.jumpHeight + 0.01f, 1));
     }
 
     [Fact]
@@ -119,7 +119,7 @@ public class JobTests
     {
         Play.Start(1);
         GameScene.Click("startBtn");
-        Play.Until(() => Player._Instacne.rigBody.velocity.y > 0.5f, 2);
+        Play.Until(() => Player._Instance.rigBody.velocity.y > 0.5f, 2);
         Play.Output.GetStringBuilder().Clear();
         Play.TurnTo(-135);
         Assert.True(Play.Until(() => Play.Output.ToString().Contains("superDown2"), 3));
@@ -133,8 +133,8 @@ public class JobTests
     {
         Play.Start();
         Play.DieOnSpike();
-        Assert.False(Player._Instacne.rigBody.useGravity);
-        Assert.Equal(0, Player._Instacne.rigBody.velocity.y);
+        Assert.False(Player._Instance.rigBody.useGravity);
+        Assert.Equal(0, Player._Instance.rigBody.velocity.y);
         Assert.True(GameOverPanel._Instance.gameObject.activeSelf);
         Assert.False(GamePanel._Instance.gameObject.activeSelf);
         Assert.Equal(Play.Score.ToString(), GameOverPanel._Instance.ui_bestScore.text);
@@ -162,7 +162,7 @@ public class JobTests
         Assert.False(GameOverPanel._Instance.gameObject.activeSelf);
         Assert.True(BarrierManager.isCanDrag);
         GameScene.Click("startBtn");
-        Assert.True(Play.Until(() => Player._Instacne.rigBody.velocity.y > 0, 1));
+        Assert.True(Play.Until(() => Player._Instance.rigBody.velocity.y > 0, 1));
     }
 
     [Fact]

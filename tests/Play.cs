@@ -26,7 +26,7 @@ public static class Play
         GameScene.Wait(1);
     }
 
-    public static Transform Ball => Player._Instacne.transform;
+    public static Transform Ball => Player._Instance.transform;
 
     public static int Score => GameController._Instance.Score;
 
@@ -57,7 +57,7 @@ public static class Play
     /// </summary>
     public static void TurnTo(float angle)
     {
-        Until(() => Player._Instacne.rigBody.velocity.y > 0.5f, 2);
+        Until(() => Player._Instance.rigBody.velocity.y > 0.5f, 2);
         GameScene.Drag(FromBall(angle));
     }
 
