@@ -69,5 +69,5 @@ public abstract class BasePanel : MonoBehaviour
 
     public abstract void CloseInit();
 
-    public abstract void Notifyed<T>(int id, T data);
+    public abstract void Notified<T>(int id, T data);
 }

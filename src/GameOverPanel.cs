@@ -59,7 +59,7 @@ public class GameOverPanel : BasePanel
         InitEvent();
     }
 
-    public override void Notifyed<T>(int id, T data)
+    public override void Notified<T>(int id, T data)
     {
     }
 

@@ -73,7 +73,7 @@ public class GamePanel : BasePanel
     {
         // The click sprite marks the paused state and the normal sprite marks the running state.
         var suspendAdd = isPause == true ? path + "suspend_btn_click" : path + "suspend_btn_normal";
-        SpriteUtil.SetImageFormCaechAbsolutePath(ui_suspendBtn.GetComponent<Image>(), suspendAdd, suspendAdd);
+        SpriteUtil.SetImageFromCacheAbsolutePath(ui_suspendBtn.GetComponent<Image>(), suspendAdd, suspendAdd);
     }
     /// <summary>
     /// 显示声音资源
@@ -81,7 +81,7 @@ public class GamePanel : BasePanel
     private void ShowSoundImage()
     {
         var suspendAdd = GameController.isMute == true ? path + "voice_btn_click" : path + "voice_btn_normal";
-        SpriteUtil.SetImageFormCaechAbsolutePath(ui_soundBtn.GetComponent<Image>(), suspendAdd, suspendAdd);
+        SpriteUtil.SetImageFromCacheAbsolutePath(ui_soundBtn.GetComponent<Image>(), suspendAdd, suspendAdd);
     }
 
     public override void CloseInit()
@@ -93,7 +93,7 @@ public class GamePanel : BasePanel
         InitEvent();
     }
 
-    public override void Notifyed<T>(int id, T data)
+    public override void Notified<T>(int id, T data)
     {
     }
 

@@ -41,7 +41,7 @@ public class MenuPanel : BasePanel
             // ChangeSkin's returned number picks the button sprite, e.g. "Textures/change_btn_2".
             var num = Player._Instance.ChangeSkin();
             var name = path + num;
-            SpriteUtil.SetImageFormCaechAbsolutePath(ui_changeBtn.GetComponent<Image>(), name, name);
+            SpriteUtil.SetImageFromCacheAbsolutePath(ui_changeBtn.GetComponent<Image>(), name, name);
         });
     }
 
@@ -54,7 +54,7 @@ public class MenuPanel : BasePanel
         InitEvent();
     }
 
-    public override void Notifyed<T>(int id, T data)
+    public override void Notified<T>(int id, T data)
     {
     }
 

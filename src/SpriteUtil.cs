@@ -12,7 +12,7 @@ public class SpriteUtil
     /// <summary>
     /// 从缓存或Resources路径设置图片
     /// </summary>
-    public static void SetImageFormCaechAbsolutePath(Image image, string path, string key)
+    public static void SetImageFromCacheAbsolutePath(Image image, string path, string key)
     {
         Sprite sprite;
         if (!spriteDic.TryGetValue(key, out sprite))
