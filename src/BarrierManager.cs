@@ -249,7 +249,7 @@ public class BarrierManager : MonoBehaviour
             // Yields after each disc, so the opening tower appears one disc per frame.
             yield return new WaitForEndOfFrame();
 
-            go.name = "" + i + string.Empty;
+            go.name = i + string.Empty;
             yuanColorCount++;
             ciColorCount++;
 
@@ -290,7 +290,7 @@ public class BarrierManager : MonoBehaviour
         {
             yuanIndex = 1;
         }
-        var retList = new List<GameObject>();
+        List<GameObject> retList;
 
         // A type already loaded returns its cached pair and is not added to the dictionary again.
         if (yuanDic.TryGetValue(yuanIndex, out retList))
@@ -313,7 +313,7 @@ public class BarrierManager : MonoBehaviour
                 {
                     currAddress = yuanPath + yuanIndex + "B";
                 }
-                GameObject item = Instantiate(Resources.Load<GameObject>(currAddress), this.transform) as GameObject;
+                GameObject item = Instantiate(Resources.Load<GameObject>(currAddress), this.transform);
                 // Instances stay inactive because they only serve as templates for OneCircleItem.
                 item.SetActive(false);
                 retList.Add(item);

@@ -33,13 +33,11 @@ public class CameraAdjust : MonoBehaviour
         {
             // Screen height scaled to a 750 px width. For example, 1125x2436 gives 750/1125*2436 =
             // 1624.
-            int width2 = Mathf.RoundToInt(System.Convert.ToSingle(designWidth) / deviceWidth * deviceHeight);
-            h = width2;
+            h = Mathf.RoundToInt(System.Convert.ToSingle(designWidth) / deviceWidth * deviceHeight);
         }
         else
         {
-            int height2 = designHeight;
-            h = height2;
+            h = designHeight;
         }
 
 
@@ -48,7 +46,7 @@ public class CameraAdjust : MonoBehaviour
 
         //使用cineMachien-Lens-FieldOfView,调整视野大小，达到控制任何屏幕都挡住屏幕的做法
         //当前相对原始高度的缩放系数
-        float relativeHeight = System.Convert.ToSingle(h * 1.0f / designHeight);
+        float relativeHeight = h * 1.0f / designHeight;
         // 50 × 1624/1334 is about 60.9°. At the design ratio the result stays at 50.
         camera.m_Lens.FieldOfView *= relativeHeight;
     }

@@ -216,8 +216,6 @@ public class OneCircleItem : MonoBehaviour
         }
         int r = Random.Range(0, kongList.Count);
         Transform location = kongList[r].transform;
-        Vector3 v = location.position;
-        Quaternion q = location.rotation;
-        GameObject ci = GameObject.Instantiate(currCi, v, q, location);
+        GameObject.Instantiate(currCi, location.position, location.rotation, location);
     }
 }

@@ -227,8 +227,7 @@ public class Player : MonoBehaviour
 
         if (GameController._Instance.GameState == GameState.Game && collision.gameObject.tag.Equals("ci"))
         {
-            ContactPoint point = collision.contacts[0];
-            Vector3 zhuangji = point.point;
+            Vector3 zhuangji = collision.contacts[0].point;
             if (CheckIsSuperDown())
             {
                 OneCircleItem ci = collision.gameObject.GetComponentInParent<OneCircleItem>();
@@ -247,8 +246,7 @@ public class Player : MonoBehaviour
         }
         else if (GameController._Instance.GameState == GameState.Game && collision.gameObject.tag.Equals("yuan"))
         {
-            ContactPoint point = collision.contacts[0];
-            Vector3 zhuangji = point.point;
+            Vector3 zhuangji = collision.contacts[0].point;
             if (CheckIsSuperDown())
             {
                 OneCircleItem ci = collision.gameObject.GetComponentInParent<OneCircleItem>();
@@ -283,8 +281,7 @@ public class Player : MonoBehaviour
         if (GameController._Instance.GameState == GameState.Game && collision.gameObject.tag.Equals("yuan"))
         {
             isZhuang = true;
-            ContactPoint point = collision.contacts[0];
-            Vector3 zhuangji = point.point;
+            Vector3 zhuangji = collision.contacts[0].point;
 
             if (CheckIsSuperDown())
             {
