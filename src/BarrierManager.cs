@@ -47,7 +47,7 @@ public class BarrierManager : MonoBehaviour
     [Header("最佳分数线")]
     public BestLine bestLine;
 
-    private Vector2 startPos;  //手指按下时的X坐标
+    private Vector2 currPos;  //手指当前的位置
     private Vector2 lastPos;  //上一次手指按下时的X坐标
     /// <summary>
     /// Each disc sits 0.25 below the previous one, so a wave of 4 discs covers 1.0 unit of height.
@@ -542,13 +542,13 @@ public class BarrierManager : MonoBehaviour
 
             if (Input.GetMouseButton(0))
             {
-                startPos = Input.mousePosition;         //实时记录触点位置
+                currPos = Input.mousePosition;         //实时记录触点位置
                 // The horizontal finger movement since the last frame, in pixels, times
                 // touchArgument gives the rotation in degrees. For example, 10 px at 1.0 gives
                 // 10°.
-                float angle = Mathf.Abs(lastPos.x - startPos.x);      //用触摸点实时位置减去上一次的位置得到一次的差值
-                float sign = Mathf.Sign(lastPos.x - startPos.x);
-                lastPos = startPos;                     //更新触摸点上一次的位置
+                float angle = Mathf.Abs(lastPos.x - currPos.x);      //用触摸点实时位置减去上一次的位置得到一次的差值
+                float sign = Mathf.Sign(lastPos.x - currPos.x);
+                lastPos = currPos;                     //更新触摸点上一次的位置
 
                 transform.Rotate(Vector2.up, angle * sign * touchArgument);
             }

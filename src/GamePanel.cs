@@ -80,8 +80,8 @@ public class GamePanel : BasePanel
     /// </summary>
     private void ShowSoundImage()
     {
-        var suspendAdd = GameController.isMute == true ? path + "voice_btn_click" : path + "voice_btn_normal";
-        SpriteUtil.SetImageFromCacheAbsolutePath(ui_soundBtn.GetComponent<Image>(), suspendAdd, suspendAdd);
+        var soundAdd = GameController.isMute == true ? path + "voice_btn_click" : path + "voice_btn_normal";
+        SpriteUtil.SetImageFromCacheAbsolutePath(ui_soundBtn.GetComponent<Image>(), soundAdd, soundAdd);
     }
 
     public override void CloseInit()

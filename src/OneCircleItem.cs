@@ -169,16 +169,16 @@ public class OneCircleItem : MonoBehaviour
         {
             // yuanList holds two tiles per slot, so dividing by two gives a slot index from 0 to
             // 7.
-            int rom = Random.Range(0, yuanList.Count / 2);//从中随机显示哪些圆圈
+            int slot = Random.Range(0, yuanList.Count / 2);//从中随机显示哪些圆圈
             // On the first rings slot 4 is moved to slot 5, so slot 4 is never a gap before any
             // score.
-            if (GameController._Instance.Score == 0 && rom == 4)//刚开始总有一个方向缺失
-                rom++;
+            if (GameController._Instance.Score == 0 && slot == 4)//刚开始总有一个方向缺失
+                slot++;
             int isBig = Random.Range(0, 100);
 
             for (int j = 0; j < yuanList.Count; j++)
             {
-                if (yuanList[j].name == rom + string.Empty)
+                if (yuanList[j].name == slot + string.Empty)
                 {
                     if (isBig > 50)
                     {

@@ -230,12 +230,12 @@ public class Player : MonoBehaviour
             Vector3 zhuangji = collision.contacts[0].point;
             if (CheckIsSuperDown())
             {
-                OneCircleItem ci = collision.gameObject.GetComponentInParent<OneCircleItem>();
-                if (ci == null)//如果没有那么需要往前找一层获得圆圈脚本
+                OneCircleItem circle = collision.gameObject.GetComponentInParent<OneCircleItem>();
+                if (circle == null)//如果没有那么需要往前找一层获得圆圈脚本
                 {
-                    ci = UnityHelper.FindInParents<OneCircleItem>(collision.gameObject);
+                    circle = UnityHelper.FindInParents<OneCircleItem>(collision.gameObject);
                 }
-                ci.SuperDie(zhuangji);
+                circle.SuperDie(zhuangji);
                 Jump();
             }
             else
@@ -249,12 +249,12 @@ public class Player : MonoBehaviour
             Vector3 zhuangji = collision.contacts[0].point;
             if (CheckIsSuperDown())
             {
-                OneCircleItem ci = collision.gameObject.GetComponentInParent<OneCircleItem>();
-                if (ci == null)//如果没有那么需要往前找一层获得圆圈脚本
+                OneCircleItem circle = collision.gameObject.GetComponentInParent<OneCircleItem>();
+                if (circle == null)//如果没有那么需要往前找一层获得圆圈脚本
                 {
-                    ci = UnityHelper.FindInParents<OneCircleItem>(collision.gameObject);
+                    circle = UnityHelper.FindInParents<OneCircleItem>(collision.gameObject);
                 }
-                ci.SuperDie(zhuangji);
+                circle.SuperDie(zhuangji);
                 Jump();
             }
             else
@@ -285,12 +285,12 @@ public class Player : MonoBehaviour
 
             if (CheckIsSuperDown())
             {
-                OneCircleItem ci = collision.gameObject.GetComponentInParent<OneCircleItem>();
-                if (ci == null)//如果没有那么需要往前找一层获得圆圈脚本
+                OneCircleItem circle = collision.gameObject.GetComponentInParent<OneCircleItem>();
+                if (circle == null)//如果没有那么需要往前找一层获得圆圈脚本
                 {
-                    ci = UnityHelper.FindInParents<OneCircleItem>(collision.gameObject);
+                    circle = UnityHelper.FindInParents<OneCircleItem>(collision.gameObject);
                 }
-                ci.SuperDie(zhuangji);
+                circle.SuperDie(zhuangji);
                 Jump();
             }
             else

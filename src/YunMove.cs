@@ -6,7 +6,7 @@ public class YunMove : MonoBehaviour {
     public Transform bg;
     public Transform yunParent;
 
-    bool isfocus;
+    bool isMoved;
     private Vector3 startPos;
     //云移动速度
     public float yunSpeed=0.05f;
@@ -22,11 +22,11 @@ public class YunMove : MonoBehaviour {
         //云移动相关
         if (!UnityHelper.GetInstance().IsInView(transform.position))
         {
-            // isfocus keeps the cloud from being moved again every frame while it stays out of
+            // isMoved keeps the cloud from being moved again every frame while it stays out of
             // view.
-            if (!isfocus)
+            if (!isMoved)
             {
-                isfocus = true;
+                isMoved = true;
                 Vector3 pos = bg.position;
                 // Roughly even chance of reappearing on the left or right, level with the
                 // background.
@@ -43,7 +43,7 @@ public class YunMove : MonoBehaviour {
         }
         else
         {
-            isfocus = false;
+            isMoved = false;
         }
     }
 }
